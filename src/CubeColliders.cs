@@ -21,6 +21,7 @@ public class CubeColliders : MonoBehaviour
 
     private void Start()
     {
+        CreateTouchCollider();
         CreateCollisionCollider();
     }
 

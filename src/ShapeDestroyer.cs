@@ -47,6 +47,8 @@ public class ShapeDestroyer : MonoBehaviour
             return;
         }
 
+        Failed = shapeController.IsBeingPulledByDeadLineMagnet;
+
         if (shapeDestroyed != null)
         {
             // Listeners are notified before the object goes back to the pool.
