@@ -115,6 +115,16 @@ namespace UnityEngine
             go.transform.root.gameObject.keepOnLoad = true;
         }
 
+        public static T[] FindObjectsOfType<T>() where T : Object
+        {
+            var found = new List<T>();
+            foreach (GameObject go in EngineLoop.LiveObjects())
+            {
+                found.AddRange(go.GetComponents<T>());
+            }
+            return found.ToArray();
+        }
+
         public static Object FindObjectOfType(Type type)
         {
             foreach (GameObject go in EngineLoop.LiveObjects())

@@ -219,6 +219,10 @@ namespace UnityEngine
                 {
                     return Load(value.GetString());
                 }
+                if (value.TryGetProperty("type", out _))
+                {
+                    return ReadAsset(value, type.Name, null);
+                }
                 string path = value.GetProperty("ref").GetString();
                 Transform target = path == "" ? root.transform : root.transform.Find(path);
                 return type == typeof(GameObject) ? (object)target.gameObject : target.GetComponent(type);
