@@ -91,6 +91,15 @@ static class Play
         }
     }
 
+    /// <summary>
+    /// A finger command at a world point.
+    /// </summary>
+    public static void Touch(string command, int finger, Vector3 world)
+    {
+        Vector3 at = Camera.main.WorldToViewportPoint(world);
+        Do(string.Format(CultureInfo.InvariantCulture, "{0} {1} {2} {3}", command, finger, at.x, at.y));
+    }
+
     static string Finger(string command, float x, float y)
     {
         return string.Format(CultureInfo.InvariantCulture, "{0} 1 {1} {2}", command, x, y);
