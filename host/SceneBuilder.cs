@@ -145,7 +145,9 @@ public static class SceneBuilder
         MakeButton("Button_MainMenu", pauseScreen, null).AddComponent<ButtonMainMenuController>();
 
         GameObject victoryScreen = Make("Canvas_Victory", null, false);
-        GameObject visuals = Make("Stars", victoryScreen, false);
+        // Active from the start, so that its Start reads the level's score from before the win.
+        GameObject unlocked = Make("UnlockedStars");
+        GameObject visuals = Make("Stars", unlocked, false);
         StarAnimationController[] stars = Enumerable.Range(1, 3).Select(i =>
         {
             GameObject star = Make("Star" + i, visuals, false);
@@ -153,8 +155,8 @@ public static class SceneBuilder
             animator.triggers["Start"] = "Unlock";
             return Add<StarAnimationController>(star, "particles", Make("Particles", star, false), "animator", animator);
         }).ToArray();
-        var unlockedStars = Add<UnlockedStarsController>(victoryScreen, "visuals", visuals,
-            "star1", stars[0], "star2", stars[1], "star3", stars[2], "starSound", Source(victoryScreen, Sounds.LevelClearSound));
+        var unlockedStars = Add<UnlockedStarsController>(unlocked, "visuals", visuals,
+            "star1", stars[0], "star2", stars[1], "star3", stars[2], "starSound", Source(unlocked, Sounds.LevelClearSound));
         GameObject next = MakeButton("Button_NextLevel", victoryScreen, null);
         Add<PulsingEffect>(next, "changeDuration", 0.5f, "changeFrequency", 1f,
             "afterChangeColor", new Color(1, 1, 0.5f), "graphic", next.GetComponent<Image>());
