@@ -112,10 +112,11 @@ public static class GameHost
         {
             output.WriteLine(text.name + ": " + text.text);
         }
+        // Shapes are placed as on the screen, in the viewport coordinates that touches take.
         foreach (GameObject shape in GameObject.FindGameObjectsWithTag(Tags.Shape))
         {
-            Vector3 position = shape.transform.position;
-            output.WriteLine(shape.name + " " + position.x.ToString("0.00") + " " + position.y.ToString("0.00"));
+            Vector3 position = Camera.main.WorldToViewportPoint(shape.transform.position);
+            output.WriteLine(string.Format(CultureInfo.InvariantCulture, "{0} {1:0.00} {2:0.00}", shape.name, position.x, position.y));
         }
     }
 }
