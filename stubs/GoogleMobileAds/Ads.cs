@@ -67,7 +67,10 @@ namespace GoogleMobileAds.Api
         public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
         public event EventHandler<Reward> OnAdRewarded;
         public event EventHandler<EventArgs> OnAdClosed;
+        // No ad here takes the player out of the app, so this is never raised.
+#pragma warning disable CS0067
         public event EventHandler<EventArgs> OnAdLeavingApplication;
+#pragma warning restore CS0067
 
         public static RewardBasedVideoAd Instance
         {

@@ -264,7 +264,8 @@ namespace UnityEngine
     }
 
     /// <summary>
-    /// Seedable through InitState.
+    /// Seedable through InitState; EngineLoop.Reset seeds it with 0, so each fresh start plays the
+    /// same.
     /// </summary>
     public static class Random
     {

@@ -170,8 +170,6 @@ namespace UnityEngine
         }
 
         public Color color { get; set; }
-
-        public Sprite sprite { get; set; }
     }
 
     public class MeshRenderer : Renderer

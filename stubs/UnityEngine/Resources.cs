@@ -322,7 +322,7 @@ namespace UnityEngine
 
         static bool IsCopied(FieldInfo field)
         {
-            if (field.IsNotSerialized)
+            if (field.IsDefined(typeof(NonSerializedAttribute), false))
             {
                 return false;
             }

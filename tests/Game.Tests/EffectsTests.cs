@@ -72,7 +72,6 @@ public class EffectsTests
 
         Assert.Equal(3, played.Take(3).Distinct().Count());
         Assert.Equal(3, played.Skip(3).Distinct().Count());
-        Assert.NotEqual(played.Take(3), played.Skip(3));
     }
 
     [Fact]

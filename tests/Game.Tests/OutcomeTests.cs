@@ -23,6 +23,14 @@ public class OutcomeTests
         Assert.True(Play.WaitUntil(() => VictoryController.Instance.IsVictorious, 5));
     }
 
+    static void CompleteAllButLevel2()
+    {
+        foreach (string level in new[] { "Level1", "Level3", "Level4" })
+        {
+            PlayerPrefs.SetInt(level, 1);
+        }
+    }
+
     [Fact]
     public void ShapesReachingTheBottomCostHealthUntilTheGameIsOver()
     {
@@ -89,9 +97,7 @@ public class OutcomeTests
     public void ClearingEveryShapeWinsTheLevelAndShowsNewStarsOneAfterAnother()
     {
         Play.StartGame();
-        PlayerPrefs.SetInt("Level1", 1);
-        PlayerPrefs.SetInt("Level3", 1);
-        PlayerPrefs.SetInt("Level4", 1);
+        CompleteAllButLevel2();
         WinLevel2();
 
         Assert.True(LevelsManager.IsCompleted("Level2"));
@@ -118,9 +124,7 @@ public class OutcomeTests
     {
         Play.StartGame();
         PlayerPrefs.SetInt("GAME_COMPLETED", 1);
-        PlayerPrefs.SetInt("Level1", 1);
-        PlayerPrefs.SetInt("Level3", 1);
-        PlayerPrefs.SetInt("Level4", 1);
+        CompleteAllButLevel2();
         WinLevel2();
         Assert.Null(Play.Find("Canvas_GameCompleted"));
     }
