@@ -257,7 +257,6 @@ namespace UnityEngine
                 {
                     continue;
                 }
-                Bounds area = trigger.bounds;
                 foreach (Collider2D other in colliders)
                 {
                     if (other.gameObject == trigger.gameObject || other is EdgeCollider2D || !Touches(trigger, other.bounds.min, other.bounds.max, 0))
