@@ -2,7 +2,6 @@
 // the engine stand-in, with a filled ad or, when AdAvailable is false, a failure; Show grants
 // UnitReward and closes the ad. The host or a test sets both.
 using System;
-using System.Collections.Generic;
 using UnityEngine;
 
 namespace GoogleMobileAds.Api
@@ -14,23 +13,21 @@ namespace GoogleMobileAds.Api
         }
     }
 
+    /// <summary>
+    /// No ad service reads the request, so its keywords are not kept.
+    /// </summary>
     public class AdRequest
     {
-        public readonly List<string> Keywords = new List<string>();
-
         public class Builder
         {
-            readonly AdRequest request = new AdRequest();
-
             public Builder AddKeyword(string keyword)
             {
-                request.Keywords.Add(keyword);
                 return this;
             }
 
             public AdRequest Build()
             {
-                return request;
+                return new AdRequest();
             }
         }
     }
