@@ -30,6 +30,19 @@ public class AdManager : Singleton<AdManager>
         rewardBasedVideo.OnAdLeavingApplication += OnAdLeavingApplicationHandler;
     }
 
+    /// <summary>
+    /// The SDK's video ad outlives every scene, so a manager that goes must take its handlers off it.
+    /// </summary>
+    protected override void OnDestroy()
+    {
+        RewardBasedVideoAd.Instance.OnAdLoaded -= OnAdLoadedHandler;
+        RewardBasedVideoAd.Instance.OnAdFailedToLoad -= OnAdFailedHandler;
+        RewardBasedVideoAd.Instance.OnAdRewarded -= OnAdRewardedHandler;
+        RewardBasedVideoAd.Instance.OnAdClosed -= OnAdClosedHandler;
+        RewardBasedVideoAd.Instance.OnAdLeavingApplication -= OnAdLeavingApplicationHandler;
+        base.OnDestroy();
+    }
+
     public void RequestRewardBasedVideo()
     {
         // Repeat requests are ignored while one is pending; every load, fail, close or leave event

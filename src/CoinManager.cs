@@ -117,7 +117,9 @@ public class CoinManager : Singleton<CoinManager>
 
     public void ClaimPassiveReward()
     {
-        // Adds pending coins, then zeroes them and restarts the period from now.
+        // Brings the pending coins up to date and adds them, then zeroes them and restarts the
+        // period from now.
+        CheckIdleCoinReceive();
         Coins += (int)CoinsForPassiveReward;
         CoinsForPassiveReward.Value = 0;
         LastTimeIdleCoinReceived = DateTime.UtcNow;

@@ -43,15 +43,4 @@ public class HealthManager : Singleton<HealthManager>
         currentHealth--;
         OnDamaged.Invoke();
     }
-
-    public void Heal()
-    {
-        if (currentHealth >= MaxHealth)
-        {
-            return;
-        }
-
-        currentHealth++;
-        OnHealed.Invoke();
-    }
 }

@@ -76,8 +76,6 @@ public static class LevelsManager
             return;
         }
 
-        CalculateCompletedLevelGroupReward(levelName);
-
         PlayerPrefs.SetInt(levelName, (int) Status.NotCompleted);
     }
 

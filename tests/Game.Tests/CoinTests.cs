@@ -89,6 +89,11 @@ public class CoinTests
         Assert.Equal(103, CoinManager.Instance.Coins);
         Assert.StartsWith("Next in 02:59:", Play.TextOf("Text_IdleTime"));
         Assert.False(Play.Find<Button>("Button_ClaimPassive").interactable);
+
+        // Claimed the moment it turns ready, before the 2-second check has run.
+        CoinManager.Instance.LastTimeIdleCoinReceived = DateTime.UtcNow.AddHours(-3).AddSeconds(-1);
+        Play.Do("wait 0.1", "click Button_ClaimPassive");
+        Assert.Equal(106, CoinManager.Instance.Coins);
     }
 
     [Fact]
@@ -121,9 +126,12 @@ public class CoinTests
     }
 
     [Fact]
-    public void AWatchedVideoAddsItsRewardAndClosesTheOutOfCoinsWindow()
+    public void AWatchedVideoAddsItsRewardOnceAndClosesTheOutOfCoinsWindow()
     {
         Play.StartGame();
+        Play.StartLevel("Level1");
+        MetaSceneController.Instance.StartMainMenuScene();
+        EngineLoop.Run(0.5f);
         CoinManager.Instance.Coins = 0;
         Play.Do("click Button_Play", "click Button_LevelSelect(Clone)", "wait 1");
         Play.Do("click Button_OutOfCoinsVideo", "wait 0.1");
@@ -152,9 +160,13 @@ public class CoinTests
     }
 
     [Fact]
-    public void ResettingProgressClearsEveryScoreAndCompletion()
+    public void ResettingProgressClearsEveryScoreAndCompletionAndPaysNothing()
     {
         Play.StartGame();
+        LevelsManager.MarkAsCompleted("Level2");
+        ScoreManager.Instance.ResetAllScores();
+        Assert.Equal(0, CoinManager.Instance.CoinsForCompletingLevelGroups.Value);
+
         foreach (string level in new[] { "Level1", "Level2", "Level3" })
         {
             PlayerPrefs.SetInt("SCORE_" + level, 3);

@@ -23,11 +23,6 @@ static class Play
         SetStatic(typeof(VictoryController), "onLevelClear", null);
         SetStatic(typeof(GameOverController), "onGameOver", null);
         SetStatic(typeof(ShapeController), "onStaticShapeClick", null);
-        foreach (string handler in new[] { "OnAdLoaded", "OnAdFailedToLoad", "OnAdRewarded", "OnAdClosed", "OnAdLeavingApplication" })
-        {
-            typeof(GoogleMobileAds.Api.RewardBasedVideoAd).GetField(handler, BindingFlags.Instance | BindingFlags.NonPublic)
-                .SetValue(GoogleMobileAds.Api.RewardBasedVideoAd.Instance, null);
-        }
         MetaSceneController.LevelIsBeingLoaded = false;
         SceneController.Level = null;
         CustomStartingWindowController.WindowToLoadOnSceneStart = null;
