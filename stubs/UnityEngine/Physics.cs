@@ -1,6 +1,7 @@
-// Stand-in for the Unity engine: plain 2D physics. Bodies move by their velocity, target joints pull
-// their anchor to the target, and overlap queries and trigger messages work on boxes and edges. There
-// is no collision response and there are no collision messages.
+// Stand-in for the Unity engine: plain 2D physics. Bodies move by their velocity, slowed by their
+// linear drag, target joints pull their anchor to the target, and overlap queries and trigger
+// messages work on boxes and edges. There is no collision response and there are no collision
+// messages.
 using System;
 using System.Collections.Generic;
 
@@ -17,6 +18,12 @@ namespace UnityEngine
         public Vector2 velocity { get; set; }
 
         public bool isKinematic { get; set; }
+
+        /// <summary>
+        /// Linear drag: each step the velocity of a body that no joint drives is divided by
+        /// 1 + drag times the step.
+        /// </summary>
+        public float drag { get; set; }
 
         public CollisionDetectionMode2D collisionDetectionMode { get; set; }
 
@@ -246,6 +253,10 @@ namespace UnityEngine
                 {
                     Vector2 anchor = go.transform.TransformPoint(joint.anchor);
                     body.velocity = (joint.target - anchor) / step;
+                }
+                else
+                {
+                    body.velocity *= 1 / (1 + body.drag * step);
                 }
                 body.position += body.velocity * step;
             }

@@ -98,6 +98,11 @@ public class PlayTests
 
         Assert.False(shape.IsSelected);
         Assert.Equal(grab.x + 1, domino.position.x, 3);
+        float cellY = Mathf.Round(domino.localPosition.y);
+        Assert.Equal(cellY, domino.localPosition.y, 2);
+        EngineLoop.Run(2);
+        Assert.Equal(grab.x + 1, domino.position.x, 3);
+        Assert.Equal(cellY, domino.localPosition.y, 3);
         Assert.Empty(Object.FindObjectsOfType<TrailRenderer>());
         Assert.Equal(Color.white, domino.GetComponentInChildren<CubeFrontHighlighter>().GetComponent<SpriteRenderer>().color);
     }
@@ -156,7 +161,7 @@ public class PlayTests
 
         Play.Drag("Domino", 0.97f);
         EngineLoop.Run(0.05f);
-        Assert.Equal(15, domino.GetComponent<Rigidbody2D>().velocity.x);
+        Assert.InRange(domino.GetComponent<Rigidbody2D>().velocity.x, 10, 15);
 
         Assert.True(Play.WaitUntil(() => domino == null, 3));
         EngineLoop.Run(0.1f);
@@ -179,7 +184,7 @@ public class PlayTests
         Play.StartLevel("Level1");
         Play.Drag("Domino", 0.03f);
         EngineLoop.Run(0.05f);
-        Assert.Equal(-15, Play.Find<Rigidbody2D>("Domino").velocity.x);
+        Assert.InRange(Play.Find<Rigidbody2D>("Domino").velocity.x, -15, -10);
     }
 
     [Fact]
