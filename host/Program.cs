@@ -14,19 +14,32 @@ using Object = UnityEngine.Object;
 /// </summary>
 public static class GameHost
 {
-    const string Commands = "wait S | click NAME | key escape | touch ID X Y | move ID X Y | lift ID | pause | show";
+    const string Commands = "wait S | click NAME [N] | key escape | touch ID X Y | move ID X Y | lift ID | pause | show";
 
     static bool sceneHandlerAdded;
 
+    /// <summary>
+    /// The file that keeps the player's preferences between runs.
+    /// </summary>
+    public static string PrefsFile
+    {
+        get { return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData, Environment.SpecialFolderOption.DoNotVerify), "ShapesAndMagnets", "prefs.json"); }
+    }
+
     public static void Main()
     {
+        EngineLoop.PrefsFile = PrefsFile;
         Start();
+        // The engine seeds its random numbers anew at every launch.
+        UnityEngine.Random.InitState(Environment.TickCount);
         Console.WriteLine("Commands: " + Commands);
         string line;
         while (!EngineLoop.QuitRequested && (line = Console.ReadLine()) != null)
         {
             Execute(line, Console.Out);
         }
+        // As the engine does when the player quits.
+        PlayerPrefs.Save();
     }
 
     /// <summary>
@@ -59,7 +72,7 @@ public static class GameHost
                 EngineLoop.Run(float.Parse(words[1], CultureInfo.InvariantCulture));
                 return;
             case "click":
-                Click(words[1]);
+                Click(words[1], words.Length > 2 ? int.Parse(words[2]) : 1);
                 break;
             case "key":
                 EngineLoop.PressKey(KeyCode.Escape);
@@ -87,12 +100,13 @@ public static class GameHost
     }
 
     /// <summary>
-    /// Clicks the active object's button, as the UI's event system would: only an enabled,
-    /// interactable one.
+    /// Clicks the button of the Nth active object of that name, counted from 1 in the order the
+    /// objects were made, as the UI's event system would: only an enabled, interactable one.
     /// </summary>
-    public static void Click(string name)
+    public static void Click(string name, int number)
     {
-        GameObject target = GameObject.Find(name);
+        GameObject target = Object.FindObjectsOfType<Transform>().Where(t => t.name == name)
+            .Select(t => t.gameObject).ElementAtOrDefault(number - 1);
         Button button = target == null ? null : target.GetComponent<Button>();
         if (button != null && button.enabled && button.interactable)
         {

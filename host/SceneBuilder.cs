@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.Events;
@@ -68,6 +69,18 @@ public static class SceneBuilder
 
         about.AddComponent<BackButtonController>();
         MakeButton("Button_Back", about, menu.ShowMainMenu, Tags.BackButton);
+        GameObject musicSlider = Make("Slider_Music", about);
+        musicSlider.AddComponent<Slider>();
+        Add<SliderValueSetter>(musicSlider, "playerPref", "MusicVolume");
+
+        GameObject background = Make("Background");
+        for (int i = 1; i <= 3; i++)
+        {
+            Make("Part" + i, background).AddComponent<SpriteRenderer>();
+        }
+        Add<RandomSpriteColorChanger>(background, "colorPalette",
+            new List<Color> { new Color(0.2f, 0.6f, 1), new Color(1, 0.5f, 0.2f), new Color(0.4f, 1, 0.4f) },
+            "changeDuration", 1f, "changeFrequency", 4f, "baseMaterial", Resources.Load<Material>("Materials/Default"));
 
         levelSelect.AddComponent<BackButtonController>();
         MakeButton("Button_Back", levelSelect, menu.ShowMainMenu, Tags.BackButton);
@@ -130,6 +143,8 @@ public static class SceneBuilder
             Make("Particles", health).AddComponent<ParticleSystem>();
             return health.AddComponent<HealthImage>();
         }).ToArray());
+        // Its anchors default to top left.
+        Add<SnapToCamera>(indicator, "camera", Camera.main);
         Add<TouchInputHandler>(Make("TouchInputHandler"), "touchRadius", 0.5f);
         Make("SoundsController").AddComponent<SoundsController>();
         GameObject shapeSounds = Make("ShapeSoundsController");
@@ -141,7 +156,6 @@ public static class SceneBuilder
         var pause = Add<PauseController>(Make("PauseController"),
             "pauseEvent", Shows(pauseScreen, true), "unPauseEvent", Shows(pauseScreen, false));
         MakeButton("Button_Resume", pauseScreen, pause.UnPause);
-        MakeButton("Button_Restart", pauseScreen, null).AddComponent<ButtonRestartController>();
         MakeButton("Button_MainMenu", pauseScreen, null).AddComponent<ButtonMainMenuController>();
 
         GameObject victoryScreen = Make("Canvas_Victory", null, false);

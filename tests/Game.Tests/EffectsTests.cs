@@ -135,25 +135,16 @@ public class EffectsTests
     public void TheBackgroundRecoloursFromItsPalette()
     {
         Play.StartGame();
-        var background = new GameObject("Background");
-        var parts = new[] { new GameObject("A"), new GameObject("B") };
-        foreach (GameObject part in parts)
-        {
-            part.transform.SetParent(background.transform);
-            part.AddComponent<SpriteRenderer>();
-        }
-        var palette = new List<Color> { Color.red, new Color(0, 1, 0), new Color(0, 0, 1) };
-        Build<RandomSpriteColorChanger>(background, "colorPalette", palette, "changeDuration", 0.5f, "changeFrequency", 2f,
-            "baseMaterial", Resources.Load<Material>("Materials/Default"));
-        EngineLoop.RunFrame();
-        Assert.All(parts, p => Assert.Contains(p.GetComponent<SpriteRenderer>().material.color, palette));
+        SpriteRenderer[] parts = Play.Find("Background").GetComponentsInChildren<SpriteRenderer>();
+        var palette = (List<Color>)Play.GetField(Play.Find<RandomSpriteColorChanger>("Background"), "colorPalette");
+        Assert.Equal(3, parts.Length);
 
-        EngineLoop.Run(1);
+        EngineLoop.Run(2);
 
-        foreach (GameObject part in parts)
+        foreach (SpriteRenderer part in parts)
         {
             float h, s, v;
-            Color.RGBToHSV(part.GetComponent<SpriteRenderer>().material.color, out h, out s, out v);
+            Color.RGBToHSV(part.material.color, out h, out s, out v);
             Assert.Contains(palette, c => { float ch, cs, cv; Color.RGBToHSV(c, out ch, out cs, out cv); return Math.Abs(ch - h) < 0.01f; });
             Assert.InRange(s, 0.59f, 0.81f);
             Assert.InRange(v, 0.49f, 0.81f);
@@ -161,24 +152,15 @@ public class EffectsTests
     }
 
     [Fact]
-    public void AnAnchoredObjectKeepsItsScreenEdgeAndASliderShowsItsSavedValue()
+    public void TheHealthIndicatorKeepsItsScreenEdgeAndTheMusicSliderShowsItsSavedValue()
     {
         Play.StartGame();
-        var cameraObject = new GameObject("Other Camera");
-        Camera camera = cameraObject.AddComponent<Camera>();
-        camera.orthographicSize = 8;
-        var anchored = new GameObject("Anchored");
-        Type snap = typeof(SnapToCamera);
-        Build<SnapToCamera>(anchored, "camera", camera,
-            "anchorX", Enum.Parse(snap.GetNestedType("AnchorX", System.Reflection.BindingFlags.NonPublic), "left"),
-            "anchorY", Enum.Parse(snap.GetNestedType("AnchorY", System.Reflection.BindingFlags.NonPublic), "top"));
-        Assert.Equal(new Vector3(-0.5f, 1, 0), anchored.transform.localPosition);
-
         PlayerPrefs.SetFloat("MusicVolume", 0.3f);
-        var sliderObject = new GameObject("Slider");
-        Slider slider = sliderObject.AddComponent<Slider>();
-        Build<SliderValueSetter>(sliderObject, "playerPref", "MusicVolume");
-        EngineLoop.RunFrame();
-        Assert.Equal(0.3f, slider.value);
+        Play.Do("click Button_About", "wait 0.1");
+        Assert.Equal(0.3f, Play.Find<Slider>("Slider_Music").value);
+
+        Play.StartLevel("Level1");
+        // The level's camera is 5.5 high against the layout's 7: a top left anchor moves by 0.75 and -1.5.
+        Assert.Equal(new Vector3(0.75f, -1.5f, 0), Play.Find("HealthIndicator").transform.localPosition);
     }
 }
