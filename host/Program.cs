@@ -18,17 +18,11 @@ public static class GameHost
 
     static bool sceneHandlerAdded;
 
-    /// <summary>
-    /// The file that keeps the player's preferences between runs.
-    /// </summary>
-    public static string PrefsFile
-    {
-        get { return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData, Environment.SpecialFolderOption.DoNotVerify), "ShapesAndMagnets", "prefs.json"); }
-    }
-
     public static void Main()
     {
-        EngineLoop.PrefsFile = PrefsFile;
+        // The player's preferences are kept between runs in the user's application-data folder.
+        EngineLoop.PrefsFile = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData,
+            Environment.SpecialFolderOption.DoNotVerify), "ShapesAndMagnets", "prefs.json");
         Start();
         // The engine seeds its random numbers anew at every launch.
         UnityEngine.Random.InitState(Environment.TickCount);
