@@ -34,9 +34,12 @@ public class CameraEffects : Singleton<CameraEffects>
 
     public void Shake(float power, float duration)
     {
-        // The resting position is captured at each call; a new call replaces both power and end
-        // time.
-        oldPosition = transform.localPosition;
+        // The resting position is captured only when the last physics tick left the camera at
+        // rest; a new call replaces both power and end time.
+        if (endShakeAt < Time.fixedTime)
+        {
+            oldPosition = transform.localPosition;
+        }
         endShakeAt = Time.time + duration;
         shakePower = power;
     }

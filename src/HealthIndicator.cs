@@ -29,8 +29,8 @@ public class HealthIndicator : MonoBehaviour
 
     void OnDamagedHandler()
     {
-        // Damage disables and then steps down, while a heal steps up and then enables, so both
-        // address the same image.
+        // Damage disables and then steps down, while a heal steps up from a shown image and then
+        // enables, so both address the same image; once image 0 is hidden, a heal shows it again.
         healthImage[LastActiveImageIndex].Disable();
         LastActiveImageIndex--;
     }
@@ -38,7 +38,8 @@ public class HealthIndicator : MonoBehaviour
 
     void OnHealedHandler()
     {
-        LastActiveImageIndex++;
+        if (healthImage[LastActiveImageIndex].GetComponent<SpriteRenderer>().enabled)
+            LastActiveImageIndex++;
         healthImage[LastActiveImageIndex].Enable();
     }
 }

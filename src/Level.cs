@@ -88,8 +88,7 @@ public class Level : ScriptableObject
 
     /// <summary>
     /// Height is the spread of rounded local y over cube placeholders. Returns 0 when the tag
-    /// differs. If no cube is found, the result is int.MinValue minus int.MaxValue, which wraps in
-    /// unchecked arithmetic.
+    /// differs or no cube is found.
     /// </summary>
     private static int GetShapeCollectionHeight(GameObject shapeCollection)
     {
@@ -120,6 +119,6 @@ public class Level : ScriptableObject
             }
         }
 
-        return maxHeight - minHeight;
+        return maxHeight < minHeight ? 0 : maxHeight - minHeight;
     }
 }

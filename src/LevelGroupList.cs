@@ -48,10 +48,9 @@ public class LevelGroupList : ScriptableObject
     }
 
     /// <summary>
-    /// Compares the last Level asset with a GameObject, so it can be true only if both refer to the
-    /// same object.
+    /// True when the level is the last one of the last group.
     /// </summary>
-    public bool IsLastLevel(GameObject levelPrefab)
+    public bool IsLastLevel(Level levelPrefab)
     {
         return this.groups.Last().Levels.Last() == levelPrefab;
     }

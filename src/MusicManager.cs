@@ -56,10 +56,12 @@ public class MusicManager : Singleton<MusicManager>
 
     void OnEnable()
     {
-        // A duplicate is destroyed, but the rest of this method still runs for it.
+        // A duplicate is destroyed and disabled, so it neither sets up nor plays.
         if (Singleton<MusicManager>.Instance != this)
         {
             Destroy(this.gameObject);
+            enabled = false;
+            return;
         }
 
         DontDestroyOnLoad(this.gameObject);

@@ -90,7 +90,7 @@ public class RandomSpriteColorChanger : MonoBehaviour
             // The fade starts from the colour shown now, so an interrupted fade continues without
             // a jump.
             materialData.BeforeChangeColor = materialData.Material.color;
-            materialData.AfterChangeColor = GetRandomColorFromPallete(out materialData.BaseColor);
+            materialData.AfterChangeColor = GetRandomColorFromPallete(ref materialData.BaseColor);
         }
 
         yield return AssignMaterialsToChildren();
@@ -125,15 +125,20 @@ public class RandomSpriteColorChanger : MonoBehaviour
         }
     }
 
-    Color GetRandomColorFromPallete(out Color ignoreColorOutput)
+    /// <summary>
+    /// Picks a palette colour other than the one passed in when there is another, and passes the
+    /// pick back out.
+    /// </summary>
+    Color GetRandomColorFromPallete(ref Color ignoreColorOutput)
     {
-        ignoreColorOutput = Color.white;
         // An empty palette gives white.
         if (colorPalette.Count == 0)
             return Color.white;
 
         Color ignoreColor = ignoreColorOutput;
         List<Color> filteredColors = this.colorPalette.FindAll((x) => x != ignoreColor);
+        if (filteredColors.Count == 0)
+            filteredColors = this.colorPalette;
         Color color = filteredColors.GetRandom();
         ignoreColorOutput = color;
         Color.RGBToHSV(color, out float H, out float S, out float V);

@@ -19,6 +19,10 @@ public class ScoreManager : Singleton<ScoreManager>
 
     void OnRoundOverHandler()
     {
+        // A scene started with no level set has no name to keep a score under.
+        if (SceneController.Level == null)
+            return;
+
         int prevMaxScore = GetCurrentLevelScore();
         int newScore = HealthManager.Instance.CurrentHealth;
 
@@ -31,7 +35,7 @@ public class ScoreManager : Singleton<ScoreManager>
 
     public int GetCurrentLevelScore()
     {
-        return GetLevelScore(SceneController.Level);
+        return SceneController.Level == null ? 0 : GetLevelScore(SceneController.Level);
     }
 
     public int GetLevelScore(Level level)

@@ -33,6 +33,7 @@ public class ShapeController : MonoBehaviour
             {
                 IsBeingPulledByDeadLineMagnet = false;
                 Body.isKinematic = false;
+                wasShapeSelected = true;
             }
 
             isShapeSelected = value;

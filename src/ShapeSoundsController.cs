@@ -13,6 +13,12 @@ public class ShapeSoundsController : MonoBehaviour
 	}
 
 
+    void OnDestroy()
+    {
+        ShapeDestroyer.OnShapeDestroyed.RemoveListener(PlayShapeDestroyed);
+    }
+
+
 	void Update () 
 	{
 		

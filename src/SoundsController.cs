@@ -37,6 +37,16 @@ public class SoundsController : MonoBehaviour
 		ShapeController.OnStaticShapeClick.AddListener(PlayStaticCubeClickSound);
 	}
 
+	/// <summary>
+	/// The events are static, so a controller left behind by an earlier scene stops listening.
+	/// </summary>
+	void OnDestroy()
+	{
+		VictoryController.OnLevelClear.RemoveListener(PlayLevelClearSound);
+		GameOverController.OnGameOver.RemoveListener(PlayGameOverSound);
+		ShapeController.OnStaticShapeClick.RemoveListener(PlayStaticCubeClickSound);
+	}
+
 	void PlayShapeDestroyed(bool failed)
 	{
 		shapeDestroyedPlayer.Play();

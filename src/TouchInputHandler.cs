@@ -40,8 +40,9 @@ public class TouchInputHandler : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Releases every held shape at its finger's current spot and disables it, then forgets all
-	/// touches. Maps are replaced, not cleared, because this loop is enumerating touchShapeMap.
+	/// Releases every held shape at its finger's current spot and disables it, destroys the trails,
+	/// then forgets all touches. Maps are replaced, not cleared, because this loop is enumerating
+	/// touchShapeMap.
 	/// </summary>
 	public void ResetTouchAndDisableSelectedShapes()
 	{
@@ -50,6 +51,9 @@ public class TouchInputHandler : MonoBehaviour
 			var worldPosition = GetTouchWorldPosition(activeTouch.Key);
             activeTouch.Value.OnTouchUp(worldPosition);
             activeTouch.Value.enabled = false;
+        }
+        foreach (var trail in touchTrailMap.Values) {
+            Destroy(trail.gameObject);
         }
 
         touchShapeMap = new Dictionary<int, ShapeController>();
@@ -102,7 +106,13 @@ public class TouchInputHandler : MonoBehaviour
 
         } else {
 
+			// A finger that lifts without a shape takes its trail with it.
 			if(touch.phase == TouchPhase.Ended || touch.phase == TouchPhase.Canceled) {
+				TrailRendererController freeTrail;
+				if (touchTrailMap.TryGetValue(touch.fingerId, out freeTrail)) {
+					touchTrailMap.Remove(touch.fingerId);
+					Destroy(freeTrail.gameObject);
+				}
 				return;
 			}
 			
@@ -155,15 +165,17 @@ public class TouchInputHandler : MonoBehaviour
     }
 
     /// <summary>
-    /// An exact hit wins. Otherwise the collider whose bounds come closest within touchRadius wins,
-    /// comparing squared distances.
+    /// An exact hit on a shape wins. Otherwise the collider whose bounds come closest within
+    /// touchRadius wins, comparing squared distances.
     /// </summary>
     ShapeController LookForShapeNearby(Vector2 position)
     {
         Collider2D onSpotHit = Physics2D.OverlapPoint(position);
         if(onSpotHit != null) {
             var shapeController = GetShapeControllerFromCollider(onSpotHit);
-            return shapeController;
+            if(shapeController != null) {
+                return shapeController;
+            }
         }
 
         Collider2D[] circleOverlaps = Physics2D.OverlapCircleAll(position, touchRadius);

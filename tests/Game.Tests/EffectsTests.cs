@@ -110,6 +110,7 @@ public class EffectsTests
 
         Assert.Contains(offsets, o => o.x != 0);
         Assert.All(offsets, o => Assert.True(Math.Abs(o.x) <= 0.5f && o.y == 0 && o.z == 0));
+        CameraEffects.Instance.Shake(0.5f, 0.1f);
         EngineLoop.Run(0.3f);
         Assert.Equal(rest, camera.localPosition);
     }

@@ -35,6 +35,8 @@ public class HelperTests
         Assert.Same(levels[1], list.GetNextLevelFor(levels[0]));
         Assert.Same(levels[2], list.GetNextLevelFor(levels[1]));
         Assert.Null(list.GetNextLevelFor(levels[3]));
+        Assert.True(list.IsLastLevel(levels[3]));
+        Assert.False(list.IsLastLevel(levels[2]));
         Assert.Null(list.GetLevel("Level9"));
         Assert.Equal("Hard", list.GetGroupByLevelName("Level3").Name);
         int group, index;

@@ -151,12 +151,15 @@ public class OutcomeTests
         PlayerPrefs.SetInt("SCORE_Level1", 1);
         WinLevel2();
         EngineLoop.Run(0.1f);
+        AudioSource oldExplosion = Play.Find<AudioSource>("ShapeSoundsController");
 
         Play.Do("click Button_NextLevel", "click Button_NextLevel");
         Assert.Equal(99, CoinManager.Instance.Coins);
         EngineLoop.Run(1.6f);
         Assert.Equal("Level3", SceneController.Level.UniqueName);
         Assert.NotNull(Play.Find("Corner"));
+        Fail("Corner", 1);
+        Assert.False(oldExplosion.isPlaying);
     }
 
     [Fact]
