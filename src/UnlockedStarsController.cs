@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Object = UnityEngine.Object;
 
 public class UnlockedStarsController : MonoBehaviour
 {
