@@ -30,7 +30,7 @@ public class LoadingSpinner : MonoBehaviour
 
     void OnEnable()
     {
-        this.renderer = base.GetComponent<Renderer>();
+        this.renderer = GetComponent<Renderer>();
     }
 
     void Start()
@@ -93,9 +93,9 @@ public class LoadingSpinner : MonoBehaviour
         // the frame rate.
         currentColorTime += currentCurveValue;
 
-        Vector3 euler = base.transform.localRotation.eulerAngles;
+        Vector3 euler = transform.localRotation.eulerAngles;
 
         euler.z += spinSpeed;
-        base.transform.localRotation = Quaternion.Euler(euler);
+        transform.localRotation = Quaternion.Euler(euler);
     }
 }

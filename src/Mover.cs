@@ -102,13 +102,13 @@ public class Mover : Singleton<Mover> {
         get
         {
             // Caches the component lazily.
-            return this.transform ?? (this.transform = base.GetComponent<Transform>());
+            return this.transform ?? (this.transform = GetComponent<Transform>());
         }
     }
 
     protected void Start()
     {
-        this.body = base.GetComponent<Rigidbody2D>();
+        this.body = GetComponent<Rigidbody2D>();
         this.camera = Camera.main;
 
         // The area spans viewport (0, shapeAreaSize) to (1, 0), the bottom strip of the screen.
@@ -116,7 +116,7 @@ public class Mover : Singleton<Mover> {
         this.shapeAreaPointB = this.camera.ViewportToWorldPoint(new Vector3(1, 0, camera.nearClipPlane));
 
         // Polls ten times a second rather than every physics step.
-        base.InvokeRepeating("CheckIfSafeAreaIsEmpty", 0, 0.1f);
+        InvokeRepeating("CheckIfSafeAreaIsEmpty", 0, 0.1f);
     }
 
     private void FixedUpdate()
@@ -211,10 +211,10 @@ public class Mover : Singleton<Mover> {
             // one.
             if (this.changeShapeCollectionSpeedModifier != null)
             {
-                base.StopCoroutine(this.changeShapeCollectionSpeedModifier);
+                StopCoroutine(this.changeShapeCollectionSpeedModifier);
             }
 
-            this.changeShapeCollectionSpeedModifier = base.StartCoroutine(this.ChangeShapeCollectionSpeedModifier(this.currentShapeCollectionController.SpeedModifier, this.currentShapeCollectionController.SpeedModifierDelay));
+            this.changeShapeCollectionSpeedModifier = StartCoroutine(this.ChangeShapeCollectionSpeedModifier(this.currentShapeCollectionController.SpeedModifier, this.currentShapeCollectionController.SpeedModifierDelay));
     }
 
     private IEnumerator ChangeShapeCollectionSpeedModifier(float modifier, float delay)
