@@ -120,14 +120,14 @@ public class CoinManager : Singleton<CoinManager>
         // Brings the pending coins up to date and adds them, then zeroes them and restarts the
         // period from now.
         CheckIdleCoinReceive();
-        Coins += (int)CoinsForPassiveReward;
+        Coins += CoinsForPassiveReward;
         CoinsForPassiveReward.Value = 0;
         LastTimeIdleCoinReceived = DateTime.UtcNow;
     }
 
     public void ClaimLevelGroupReward()
     {
-        Coins += (int)CoinsForCompletingLevelGroups;
+        Coins += CoinsForCompletingLevelGroups;
         CoinsForCompletingLevelGroups.Value = 0;
     }
 

@@ -7,15 +7,15 @@ public static class MonoBehaviourExtensionMethods
     /// </summary>
     public static void DisableComponentsInChildren<T>(this MonoBehaviour monoBehaviour) where T : Behaviour
     {
-        T[] components = monoBehaviour.GetComponentsInChildren<T>() as T[];
+        T[] components = monoBehaviour.GetComponentsInChildren<T>();
         foreach (T component in components)
             component.enabled = false;
     }
 
 
-    public static void DisableComponentsInChildren<T>(this GameObject monoBehaviour) where T : Behaviour
+    public static void DisableComponentsInChildren<T>(this GameObject gameObject) where T : Behaviour
     {
-        T[] components = monoBehaviour.GetComponentsInChildren<T>();
+        T[] components = gameObject.GetComponentsInChildren<T>();
         foreach (T component in components)
             component.enabled = false;
     }

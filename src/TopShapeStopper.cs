@@ -14,9 +14,9 @@ public class TopShapeStopper : MonoBehaviour
         Vector2 topLeft = Camera.main.ViewportToWorldPoint(new Vector3(0, 1, Camera.main.nearClipPlane));
         // The edge collider uses local points, so the screen corners are turned into this object's
         // space.
-        topLeft = (Vector2) transform.InverseTransformPoint(topLeft);
+        topLeft = transform.InverseTransformPoint(topLeft);
         Vector2 topRight = Camera.main.ViewportToWorldPoint(new Vector3(1, 1, Camera.main.nearClipPlane));
-        topRight = (Vector2) transform.InverseTransformPoint(topRight);
+        topRight = transform.InverseTransformPoint(topRight);
 
         topLeft.y -= buffer;
         topRight.y -= buffer;
