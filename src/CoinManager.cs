@@ -138,7 +138,7 @@ public class CoinManager : Singleton<CoinManager>
         // Creates the coin display once; an existing child means it is already there.
         if (transform.childCount == 0)
         {
-            GameObject coinDisplay = Instantiate(Prefabs.CoinManagerUI, transform);
+            Instantiate(Prefabs.CoinManagerUI, transform);
         }
 
         // Removing first keeps the handler from being attached twice across repeated enables.

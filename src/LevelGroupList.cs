@@ -76,7 +76,7 @@ public class LevelGroupList : ScriptableObject
             else if (outGroupIndex + 1 != this.groups.Count())
             {
                 return this.groups[outGroupIndex + 1].Levels[0];
-            };
+            }
 
             return null;
         }
@@ -108,7 +108,7 @@ public class LevelGroupList : ScriptableObject
             {
                 LevelGroup nextLevelGroup = groups[outGroupIndex + 1];
                 return nextLevelGroup.ScoreToUnlock <= Singleton<ScoreManager>.Instance.GetScoreSum();
-            };
+            }
 
             return false;
         }

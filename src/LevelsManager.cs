@@ -28,8 +28,7 @@ public static class LevelsManager
 
     public static ResourceRequest PreLoadLevelGroups()
     {
-        ResourceRequest resource = Resources.LoadAsync<LevelGroupList>("Levels/LevelGroupList");
-        return resource;
+        return Resources.LoadAsync<LevelGroupList>("Levels/LevelGroupList");
     }
 
     public static int GetCompletedPercent()
@@ -38,8 +37,7 @@ public static class LevelsManager
         int completedLevels = levels.Count(IsCompleted);
         // Example: 7 of 20 named levels done gives 35. With no named levels the float division
         // yields NaN before rounding.
-        int percent = Mathf.RoundToInt((completedLevels / (float)levels.Length) * 100);
-        return percent;
+        return Mathf.RoundToInt((completedLevels / (float)levels.Length) * 100);
     }
 
     public static bool IsCompleted(Level level)

@@ -130,7 +130,6 @@ internal static class Prefabs
     {
         // The path is relative to a Resources folder; "as" gives null when the asset is not a
         // GameObject.
-        var prefab = Resources.Load("Prefabs/" + name) as GameObject;
-        return prefab;
+        return Resources.Load("Prefabs/" + name) as GameObject;
     }
 }

@@ -20,8 +20,6 @@ public class SceneController : Singleton<SceneController>
     {
         LoadLevelAdditionalObjects();
         UpdateCameraSizeToLevelWidth();
-
-        GameObject grid = GameObject.Find("Grid");
     }
 
     /// <summary>

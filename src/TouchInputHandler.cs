@@ -34,9 +34,7 @@ public class TouchInputHandler : MonoBehaviour
 
 	public static TouchInputHandler GetHandler()
 	{
-		GameObject handler = GameObject.Find("TouchInputHandler");
-
-		return handler.GetComponent<TouchInputHandler>();
+		return GameObject.Find("TouchInputHandler").GetComponent<TouchInputHandler>();
 	}
 
 	/// <summary>
@@ -159,9 +157,7 @@ public class TouchInputHandler : MonoBehaviour
             return null;
         }
         
-        var shapeController = parent.GetComponent<ShapeController>();
-        
-        return shapeController;
+        return parent.GetComponent<ShapeController>();
     }
 
     /// <summary>
@@ -183,8 +179,7 @@ public class TouchInputHandler : MonoBehaviour
             return null;
         
         } else if(circleOverlaps.Length == 1) {
-            var closestShapeController = GetShapeControllerFromCollider(circleOverlaps[0]);
-            return closestShapeController;
+            return GetShapeControllerFromCollider(circleOverlaps[0]);
             
         } else if(circleOverlaps.Length > 1) {
 
