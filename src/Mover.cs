@@ -116,7 +116,7 @@ public class Mover : Singleton<Mover> {
         this.shapeAreaPointB = this.camera.ViewportToWorldPoint(new Vector3(1, 0, camera.nearClipPlane));
 
         // Polls ten times a second rather than every physics step.
-        InvokeRepeating("CheckIfSafeAreaIsEmpty", 0, 0.1f);
+        InvokeRepeating("CheckIfShapeAreaIsEmpty", 0, 0.1f);
     }
 
     private void FixedUpdate()
@@ -173,7 +173,7 @@ public class Mover : Singleton<Mover> {
         }
     }
 
-    private void CheckIfSafeAreaIsEmpty()
+    private void CheckIfShapeAreaIsEmpty()
     {
         if (Singleton<GameOverController>.Instance.IsGameOver)
         {
