@@ -142,8 +142,7 @@ public class TouchInputHandler : MonoBehaviour
                     // select something else.
                     if (!shape.IsStatic) {
 						touchShapeMap.Add(touch.fingerId, shape);
-						TrailRendererController effect = touchTrailMap[touch.fingerId].GetComponent<TrailRendererController>();
-				        effect.DisappearAfter(0.15f);
+						touchTrailMap[touch.fingerId].DisappearAfter(0.15f);
                     }
                 }
             }
